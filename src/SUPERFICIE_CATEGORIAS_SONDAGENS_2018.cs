@@ -98,7 +98,7 @@ private static void CompileCodes(string sourceCodes, string[] assembliesReferenc
        if (results.Errors.HasErrors)
        {
            // The message carries the error collection so a failed template build can be traced.
-           throw new System.ApplicationException("Failed to compile assembly from source!" + results.Errors.ToString());
+           throw new System.ApplicationException("Failed to compile assembly from source!" + string.Join(Environment.NewLine, results.Errors.Cast<System.CodeDom.Compiler.CompilerError>()));
        }
    }
 }

@@ -72,6 +72,7 @@ public class SubassemblyTests
        var brokenTemplate = Start("Draw");
        Assert.NotEqual(0, brokenTemplate.exitCode);
        Assert.Contains("Failed to compile assembly from source!", brokenTemplate.errors);
+       Assert.Matches(@"error CS\d{4}", brokenTemplate.errors);
        Assert.False(File.Exists(proxyPath));
    }
 }
