@@ -2,27 +2,25 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using Xunit;
+// Each test starts the host stand-in in a fresh folder, with the subassembly library in a folder of its own.
 public class SubassemblyTests
 {
+   const string Filled = " 4d907a807fd8433980a39ad5cedd4f00 13.5.131.0";
    static readonly string built = AppDomain.CurrentDomain.BaseDirectory;
-   readonly string hostFolder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
-   readonly string subassemblyFolder;
-   readonly string templatePath;
-   readonly string proxyPath;
    readonly string template = File.ReadAllText(Path.Combine(built, "ProxyDllTemplate.tpl"));
+   readonly string hostFolder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+   readonly string templatePath, proxyPath;
    public SubassemblyTests()
    {
-       subassemblyFolder = Path.Combine(hostFolder, "subassembly");
-       Directory.CreateDirectory(subassemblyFolder);
+       Directory.CreateDirectory(Path.Combine(hostFolder, "sub"));
        File.Copy(Path.Combine(built, "Host.exe"), Path.Combine(hostFolder, "Host.exe"));
-       File.Copy(Path.Combine(built, "SUPERFICIE_CATEGORIAS_SONDAGENS_2018.dll"), Path.Combine(subassemblyFolder, "SUPERFICIE_CATEGORIAS_SONDAGENS_2018.dll"));
+       File.Copy(Path.Combine(built, "SUPERFICIE_CATEGORIAS_SONDAGENS_2018.dll"), Path.Combine(hostFolder, "sub", "SUPERFICIE_CATEGORIAS_SONDAGENS_2018.dll"));
        templatePath = Path.Combine(hostFolder, "ProxyDllTemplate.tpl");
-       proxyPath = Path.Combine(subassemblyFolder, "4d907a807fd8433980a39ad5cedd4f00_Proxy.dll");
+       proxyPath = Path.Combine(hostFolder, "sub", "4d907a807fd8433980a39ad5cedd4f00_Proxy.dll");
    }
-   // Starts the host stand-in on the subassembly library; returns its exit code and output.
-   (int exitCode, string output, string errors) Start(params string[] methodNames)
+   (int exitCode, string output, string errors) Start(string methodNames)
    {
-       var startInfo = new ProcessStartInfo(Path.Combine(hostFolder, "Host.exe"), "subassembly/SUPERFICIE_CATEGORIAS_SONDAGENS_2018.dll " + string.Join(" ", methodNames))
+       var startInfo = new ProcessStartInfo(Path.Combine(hostFolder, "Host.exe"), "sub/SUPERFICIE_CATEGORIAS_SONDAGENS_2018.dll " + methodNames)
        {
            WorkingDirectory = hostFolder, UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true
        };
@@ -38,23 +36,22 @@ public class SubassemblyTests
    public void BuildsTheProxyAndEachCallReachesIt()
    {
        File.WriteAllText(templatePath, template);
-       var run = Start("Draw", "GetLogicalNames", "GetInputParameters", "GetOutputParameters");
+       var run = Start("Draw GetLogicalNames GetInputParameters GetOutputParameters");
        Assert.Equal(0, run.exitCode);
+       Assert.Equal("Draw" + Filled + "\nGetLogicalNames" + Filled + "\nGetInputParameters" + Filled + "\nGetOutputParameters" + Filled + "\n", run.output);
        Assert.True(File.Exists(proxyPath));
-       Assert.Equal(new[] { "Draw", "GetLogicalNames", "GetInputParameters", "GetOutputParameters" },
-           Array.ConvertAll(run.output.Trim().Split('\n'), line => line.Replace(" 4d907a807fd8433980a39ad5cedd4f00 13.5.131.0", "")));
    }
    [Fact]
    public void RebuildsOnlyForATemplateWrittenAfterTheProxy()
    {
        File.WriteAllText(templatePath, template);
-       Start();
+       Start("");
        File.WriteAllText(templatePath, template.Replace("%Version_Proxy%", "%Version_Proxy% rebuilt"));
        File.SetLastWriteTime(templatePath, File.GetLastWriteTime(proxyPath).AddMinutes(1));
-       Assert.Contains("Draw 4d907a807fd8433980a39ad5cedd4f00 13.5.131.0 rebuilt", Start("Draw").output);
+       Assert.Equal("Draw" + Filled + " rebuilt\n", Start("Draw").output);
        File.WriteAllText(templatePath, template);
        File.SetLastWriteTime(templatePath, File.GetLastWriteTime(proxyPath).AddMinutes(-1));
-       Assert.Contains("rebuilt", Start("Draw").output);
+       Assert.Equal("Draw" + Filled + " rebuilt\n", Start("Draw").output);
    }
    [Fact]
    public void FailsWithoutTemplateOrWithOneThatDoesNotCompile()
@@ -63,16 +60,15 @@ public class SubassemblyTests
        Assert.NotEqual(0, noTemplate.exitCode);
        Assert.Contains("TypeInitializationException", noTemplate.errors);
        File.WriteAllText(templatePath, template);
-       Start();
+       Start("");
        File.Delete(templatePath);
        var proxyWithoutTemplate = Start("Draw");
        Assert.NotEqual(0, proxyWithoutTemplate.exitCode);
        Assert.Contains("NullReferenceException", proxyWithoutTemplate.errors);
-       File.WriteAllText(templatePath, template.Replace("public void Draw()", "public void Draw("));
+       File.WriteAllText(templatePath, template.Replace("Draw()", "Draw("));
        var brokenTemplate = Start("Draw");
        Assert.NotEqual(0, brokenTemplate.exitCode);
-       Assert.Contains("Failed to compile assembly from source!", brokenTemplate.errors);
-       Assert.Matches(@"error CS\d{4}", brokenTemplate.errors);
+       Assert.Matches(@"Failed to compile assembly from source!.*error CS\d{4}", brokenTemplate.errors);
        Assert.False(File.Exists(proxyPath));
    }
 }
