@@ -39,8 +39,7 @@ static SUPERFICIE_CATEGORIAS_SONDAGENS_2018()
        }
        else
        {
-           //Template file does not exist, do nothing
-           return;
+           //Template file does not exist, keep the existing library
        }
    }
    // When the library is missing, the template is read even if it does not exist, so a missing
@@ -63,14 +62,11 @@ static SUPERFICIE_CATEGORIAS_SONDAGENS_2018()
        }
        CompileCodes(sourceCodes, assembliesReferenced,proxyDllPath);
    }
-   // When the library exists but the template does not, the early return above skips this call,
-   // leaving every method field null.
    InitializeMethods(proxyDllPath);
 }
 private static void InitializeMethods(string dllFile)
 {
-   // Any load or lookup failure is swallowed, so fields set before the failure keep their values
-   // and the rest stay null.
+   // A load or lookup failure is thrown on with its cause, so it is not hidden behind later null fields.
    try
    {
        Assembly proxyAssembly = Assembly.LoadFrom(dllFile);
@@ -81,8 +77,9 @@ private static void InitializeMethods(string dllFile)
        _GetOutputParametersMethod = proxyType.GetMethod("GetOutputParameters");
        _subassemblyProxy = Activator.CreateInstance(proxyType);
    }
-   catch (System.Exception )
+   catch (System.Exception ex)
    {
+       throw new System.ApplicationException("Failed to load proxy assembly " + dllFile, ex);
    }
 }
 /// <summary>

@@ -42,7 +42,7 @@ public class SubassemblyTests
        Assert.True(File.Exists(proxyPath));
    }
    [Fact]
-   public void RebuildsOnlyForATemplateWrittenAfterTheProxy()
+   public void RebuildsOnlyForATemplateWrittenAfterTheProxyAndKeepsItWithoutTemplate()
    {
        File.WriteAllText(templatePath, template);
        Start("");
@@ -52,6 +52,8 @@ public class SubassemblyTests
        File.WriteAllText(templatePath, template);
        File.SetLastWriteTime(templatePath, File.GetLastWriteTime(proxyPath).AddMinutes(-1));
        Assert.Equal("Draw" + Filled + " rebuilt\n", Start("Draw").output);
+       File.Delete(templatePath);
+       Assert.Equal("Draw" + Filled + " rebuilt\n", Start("Draw").output);
    }
    [Fact]
    public void FailsWithoutTemplateOrWithOneThatDoesNotCompile()
@@ -59,12 +61,6 @@ public class SubassemblyTests
        var noTemplate = Start("Draw");
        Assert.NotEqual(0, noTemplate.exitCode);
        Assert.Contains("TypeInitializationException", noTemplate.errors);
-       File.WriteAllText(templatePath, template);
-       Start("");
-       File.Delete(templatePath);
-       var proxyWithoutTemplate = Start("Draw");
-       Assert.NotEqual(0, proxyWithoutTemplate.exitCode);
-       Assert.Contains("NullReferenceException", proxyWithoutTemplate.errors);
        File.WriteAllText(templatePath, template.Replace("Draw()", "Draw("));
        var brokenTemplate = Start("Draw");
        Assert.NotEqual(0, brokenTemplate.exitCode);
