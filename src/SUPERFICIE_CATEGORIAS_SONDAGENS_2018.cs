@@ -39,7 +39,7 @@ static SUPERFICIE_CATEGORIAS_SONDAGENS_2018()
        }
        else
        {
-           //Template file does not exist, keep the existing library
+           //Template file does not exist, do nothing
        }
    }
    // When the library is missing, the template is read even if it does not exist, so a missing
