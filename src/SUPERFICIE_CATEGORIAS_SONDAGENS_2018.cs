@@ -50,10 +50,7 @@ static SUPERFICIE_CATEGORIAS_SONDAGENS_2018()
        sourceCodes = sourceCodes.Replace("%SubassemblyClassName_Proxy%", "SUPERFICIE_CATEGORIAS_SONDAGENS_2018");
        sourceCodes = sourceCodes.Replace("%XamlFileName_Proxy%", "4d907a807fd8433980a39ad5cedd4f00");
        sourceCodes = sourceCodes.Replace("%Version_Proxy%", "13.5.131.0");
-       string assemblyFileNameReferenced1 = "System.Windows.Forms.dll";
-       string assemblyFileNameReferenced2 = "Microsoft.CSharp.dll";
-       string assemblyFileNameReferenced3 = "System.dll";
-       string[] assembliesReferenced = new string[] { assemblyFileNameReferenced1, assemblyFileNameReferenced2, assemblyFileNameReferenced3 };
+       string[] assembliesReferenced = new string[] { "System.Windows.Forms.dll", "Microsoft.CSharp.dll", "System.dll" };
        // The old library is deleted before compiling so a failed build leaves no stale library
        // behind.
        if (System.IO.File.Exists(proxyDllPath))
