@@ -28,11 +28,11 @@ static SUPERFICIE_CATEGORIAS_SONDAGENS_2018()
    {
        if (System.IO.File.Exists(proxyDllTemplatePath))
        {
-           DateTime proxyDllCreateTime = System.IO.File.GetLastWriteTime(proxyDllPath);
-           DateTime templateCreateTime = System.IO.File.GetLastWriteTime(proxyDllTemplatePath);
+           DateTime proxyDllWriteTime = System.IO.File.GetLastWriteTime(proxyDllPath);
+           DateTime templateWriteTime = System.IO.File.GetLastWriteTime(proxyDllTemplatePath);
            // The library is rebuilt only when the template was written after it; equal times keep
            // the existing library.
-           if (proxyDllCreateTime < templateCreateTime)
+           if (proxyDllWriteTime < templateWriteTime)
            {
                createProxyDll = true;
            }
